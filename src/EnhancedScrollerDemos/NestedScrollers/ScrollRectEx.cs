@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -110,6 +111,20 @@ namespace EnhancedScrollerDemos.NestedScrollers
 
             // Cleared so the next drag decides again.
             routeToParent = false;
+        }
+
+        /// <summary>
+        /// Calls the action for each component of type T on every object above this one
+        /// </summary>
+        private void DoForParents<T>(Action<T> action)
+        {
+            for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+            {
+                foreach (T component in parent.GetComponents<T>())
+                {
+                    action(component);
+                }
+            }
         }
     }
 }

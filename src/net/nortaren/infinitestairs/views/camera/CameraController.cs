@@ -37,19 +37,19 @@ namespace net.nortaren.infinitestairs.views.camera
             seq.Append(transform.DOMove(StartPosition + new Vector3(0, 4f), 0f).SetEase(Ease.OutFlash));
         }
 
-        public void StartGame(float time)
+        public void StartGame()
         {
-            FollowThePlayer(time);
+            FollowThePlayer();
         }
 
         /// <summary>
         /// The target is read once, when the tween is built. Each new player position needs another
         /// call.
         /// </summary>
-        public void FollowThePlayer(float time)
+        public void FollowThePlayer()
         {
             var seq = DOTween.Sequence();
-            seq.Append(transform.DOMove(TargetPosition, time).SetEase(Ease.OutFlash));
+            seq.Append(transform.DOMove(TargetPosition, _smoothTime).SetEase(Ease.OutFlash));
         }
     }
 }

@@ -1,0 +1,8 @@
+namespace net.nortaren.infinitestairs.config
+{
+    public enum LevelEnum
+    {
+        Start,
+        Easy
+    }
+}
