@@ -88,9 +88,18 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return new Sequence(); }
 
-        internal static Tween To(Func<Action<float>> begin, float duration)
+        /// <summary>A tween whose value is read by get when it starts and moved to its target through at(from, t).</summary>
+        internal static Tween To<TValue>(Func<TValue> get, Action<TValue> set, Func<TValue, float, TValue> at, float duration)
         {
-            return Play(new Tween { Begin = begin, Duration = duration });
+            return Play(new Tween
+            {
+                Begin = () =>
+                {
+                    TValue from = get();
+                    return t => set(at(from, t));
+                },
+                Duration = duration
+            });
         }
 
         internal static Tween Play(Tween tween)
@@ -132,23 +141,14 @@ namespace DG.Tweening
             return tween;
         }
 
-        private static Tween To<TValue>(Func<TValue> get, Action<TValue> set, Func<TValue, float, TValue> at, float duration)
-        {
-            return DOTween.To(() =>
-            {
-                TValue from = get();
-                return t => set(at(from, t));
-            }, duration);
-        }
-
         private static Tween Move(Func<Vector3> get, Action<Vector3> set, Vector3 to, float duration)
         {
-            return To(get, set, (from, t) => from + (to - from) * t, duration);
+            return DOTween.To(get, set, (from, t) => from + (to - from) * t, duration);
         }
 
         private static Tween Fade(Func<float> get, Action<float> set, float to, float duration)
         {
-            return To(get, set, (from, t) => from + (to - from) * t, duration);
+            return DOTween.To(get, set, (from, t) => from + (to - from) * t, duration);
         }
 
         public static Tween DOMove(this Transform target, Vector3 to, float duration)
