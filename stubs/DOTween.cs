@@ -63,16 +63,24 @@ namespace DG.Tweening
     {
         private readonly List<Tween> _tweens = new List<Tween>();
 
+        private bool _killed;
+
+        /// <summary>A killed sequence takes no more tweens; the tween then plays on its own.</summary>
         public Sequence Append(Tween tween)
         {
+            if (_killed) return this;
             DOTween.Active.Remove(tween);
             _tweens.Add(tween);
             DOTween.Play(this);
             return this;
         }
 
-        /// <summary>Stops the sequence's tweens where they are.</summary>
-        public void Kill() { _tweens.Clear(); }
+        /// <summary>Stops the sequence and its tweens where they are.</summary>
+        public void Kill()
+        {
+            _killed = true;
+            _tweens.Clear();
+        }
 
         internal override bool Step(float deltaTime)
         {

@@ -339,6 +339,7 @@ namespace net.nortaren.infinitestairs.views.player
             // Stops any running move and snaps to the last position so quick inputs never stack
             // tweens.
             _sequence.Kill();
+            _sequence = DOTween.Sequence();
 
             _playerPrafab.transform.localPosition = _lastPosition;
             _animator.SetBool("IsWalk", false);
