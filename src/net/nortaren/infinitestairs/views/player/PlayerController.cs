@@ -96,7 +96,7 @@ namespace net.nortaren.infinitestairs.views.player
         /// Starts at an index no character uses, so the first UpdatePlayer call always builds the
         /// model.
         /// </summary>
-        private int _currentChatIndex = 999;
+        private int _currentCharIndex = 999;
 
         [Inject]
         public TaskService TaskService { get; set; }
@@ -155,7 +155,7 @@ namespace net.nortaren.infinitestairs.views.player
         {
             // Character swaps are ignored mid-run so the running model and animator are not
             // replaced.
-            if (_isPlaying == true || _currentChatIndex == index)
+            if (_isPlaying == true || _currentCharIndex == index)
                 return; 
 
             if(_playerPrafab != null)
@@ -163,7 +163,7 @@ namespace net.nortaren.infinitestairs.views.player
 
             GameModel.SaveSelectedChar(index);
 
-            _currentChatIndex = index;
+            _currentCharIndex = index;
 
             _playerPrafab = Instantiate(GameRoot.Instance.CharacterConfig.Characters[index].CharacterPrefab, transform);
             _animator = _playerPrafab.GetComponentInChildren<Animator>();
