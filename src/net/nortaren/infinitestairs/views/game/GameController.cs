@@ -62,7 +62,7 @@ namespace net.nortaren.infinitestairs.views.game
         /// <summary>
         /// A revive also needs a score of at least 5. A score of 4 gives no revive.
         /// </summary>
-        private bool GetCanRevive => _playerController.CanReview && !(_playerController.GameScore < 5);
+        private bool GetCanRevive => _playerController.CanRevive && !(_playerController.GameScore < 5);
 
         protected override void Start()
         {
@@ -88,7 +88,7 @@ namespace net.nortaren.infinitestairs.views.game
         {
             // Checked again because the video can finish after the revive state has changed.
             if (!GetCanRevive) return;
-            ReviewGame();
+            ReviveGame();
         }
 
         public void ToggleSettings()
@@ -162,13 +162,13 @@ namespace net.nortaren.infinitestairs.views.game
                        _maximumInterstitialTime, true) && _isInterstitialAdShown;
         }
 
-        public void ReviewGame()
+        public void ReviveGame()
         {
             // A revive resets the count, so the next interstitial needs a fresh run of games.
             _gameCount = 0;
             _gameOverPanel.CanRevive = false;
             _gameOverPanel.gameObject.SetActive(false);
-            _playerController.ReviewPlayer();
+            _playerController.RevivePlayer();
 
             Answers.LogCustom("revive", null);
         }

@@ -84,7 +84,7 @@ namespace net.nortaren.infinitestairs.views.player
         private bool _isDead;
         private bool _isGameStarted;
         private bool _isPlaying;
-        private bool _canReview;
+        private bool _canRevive;
         private bool _isTimeDead;
 
         private Vector3 _currentPosition;
@@ -133,9 +133,9 @@ namespace net.nortaren.infinitestairs.views.player
             get { return _gameScore; }
         }
 
-        public bool CanReview
+        public bool CanRevive
         {
-            get { return _canReview; }
+            get { return _canRevive; }
         }
 
 
@@ -170,11 +170,11 @@ namespace net.nortaren.infinitestairs.views.player
             _playerPrafab.transform.localPosition = _currentPosition;
         }
 
-        public void ReviewPlayer()
+        public void RevivePlayer()
         {
             _isGameStarted = true;
             _isDead = false;
-            _canReview = false;
+            _canRevive = false;
 
             _leftTime = _totalTime;
 
@@ -288,7 +288,7 @@ namespace net.nortaren.infinitestairs.views.player
             _totalTime = _maxStepTime;
             _leftTime = _startTime;
             _xDirection = -1;
-            _canReview = true;
+            _canRevive = true;
             _isTimeDead = false;
 
             _currentPosition = new Vector3(0, 4);
