@@ -12,7 +12,7 @@ public class ApplicationPauseListener: View
      protected override void Start()
      {
           base.Start();
-          Debug.Log(GameModel.GetClosedUnlockDay());
+          Debug.Log(GameModel.GetClosestUnlockDay());
      }
 
      /// <summary>
@@ -41,13 +41,13 @@ public class ApplicationPauseListener: View
 
      private void ScheduleCollectionNotifications()
      {
-          var closedUnlockDay = GameModel.GetClosedUnlockDay();
+          var closestUnlockDay = GameModel.GetClosestUnlockDay();
           // If the next unlock is less than a day away, only the unlock reminder (id 3) is
           // scheduled, at that offset. Otherwise the two general reminders are set one and two
           // days out.
-          if (closedUnlockDay < 1)
+          if (closestUnlockDay < 1)
           {
-                LocalPushService.ScheduleLocalNotification(DateTime.Now.AddDays(closedUnlockDay),
+                LocalPushService.ScheduleLocalNotification(DateTime.Now.AddDays(closestUnlockDay),
                     "🎁NEW Character Unlocked",
                     "Run Upstairs and claim your new look today!🏃",
                     3);

@@ -30,14 +30,14 @@ public class RuleTests
     [InlineData(2.5, "YYNN", 2.5, true)]
     [InlineData(3.5, "YYNN", 1.5, false)]
     [InlineData(6.0, "YYYN", null, false)]
-    public void DayUnlocks_SelectableNextUnlockAndNewUnlock(double daysAgo, string selectable, double? closedUnlockDay, bool newUnlock)
+    public void DayUnlocks_SelectableNextUnlockAndNewUnlock(double daysAgo, string selectable, double? closestUnlockDay, bool newUnlock)
     {
         PlayerPrefs.SetString("first_launch", DateTime.Now.AddDays(-daysAgo).Ticks.ToString());
         var model = new GameModel();
 
         for (int i = 0; i < selectable.Length; i++) Assert.Equal(selectable[i] == 'Y', model.IsSelectableChar(i));
-        if (closedUnlockDay == null) Assert.True(model.GetClosedUnlockDay() >= 1);
-        else Assert.Equal(closedUnlockDay.Value, model.GetClosedUnlockDay(), 0.01);
+        if (closestUnlockDay == null) Assert.True(model.GetClosestUnlockDay() >= 1);
+        else Assert.Equal(closestUnlockDay.Value, model.GetClosestUnlockDay(), 0.01);
         Assert.Equal(newUnlock, model.NewUnlockAvailable);
     }
 

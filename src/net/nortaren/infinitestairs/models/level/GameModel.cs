@@ -78,7 +78,7 @@ namespace net.nortaren.infinitestairs.models.level
         /// Days, as a fraction, until the nearest locked Day character unlocks; float.MaxValue when
         /// none is left.
         /// </summary>
-        public float GetClosedUnlockDay()
+        public float GetClosestUnlockDay()
         {
             double days = DaysSinceFirstLaunch;
             double closest = float.MaxValue;
