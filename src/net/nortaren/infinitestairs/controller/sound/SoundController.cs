@@ -27,8 +27,7 @@ namespace net.nortaren.infinitestairs.controller.sound
             if (SettingsModel.Sound == false) return;
             // The enum value is the array index, so buttonClips must follow the enum order and
             // have at least five entries.
-            var index = (int) type;
-            audioSource.PlayOneShot(buttonClips[index]);
+            audioSource.PlayOneShot(buttonClips[(int) type]);
         }
     }
 }
